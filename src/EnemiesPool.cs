@@ -87,7 +87,7 @@ public class EnemiesPool : MonoBehaviour
         enemie.transform.parent.gameObject.SetActive(false);
     }
 
-    public IEnumerator CreateEnemies(Transform transform,int number ,EnemiesBirth enemiesBirth)
+    public IEnumerator CreateEnemies(Transform transform,int number ,EnemiesBirth enemiesBirth = null)
     {
         // Shared field. Two spawns running at once would use the later position.
         enemieTransform = transform;
