@@ -117,6 +117,7 @@ namespace UnityEngine
             string head = last < 0 ? rest : rest.Substring(0, last), tail = last < 0 ? "" : rest.Substring(last + 1);
             try
             {
+                if (verb == "click" || verb == "drag") Engine.RunStarts(); // the scene has been drawn before it is clicked
                 switch (verb)
                 {
                     case "frames": Frames(int.Parse(rest)); break;
