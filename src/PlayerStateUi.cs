@@ -74,8 +74,7 @@ public class PlayerStateUi : MonoBehaviour
         // A difference of zero also shows as "-".
         if (playerController.money > nowMoney) changeMoneyText.text = "+";
         else changeMoneyText.text = "-";
-        // The sign is already inside a negative difference, so losses appear as "--5".
-        changeMoneyText.text += (playerController.money - nowMoney).ToString();
+        changeMoneyText.text += Mathf.Abs(playerController.money - nowMoney).ToString();
         yield return new WaitForSeconds(2);
         isChange = false;
         changeMoneyText.text = null;
