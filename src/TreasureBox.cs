@@ -19,13 +19,13 @@ public class TreasureBox : MonoBehaviour
     public int money;//金钱
 
     // Start is called before the first frame update
-    void Start()
+    void Awake()
     {
         animator=GetComponent<Animator>();
         boxCollider=GetComponent<BoxCollider2D>();
         gatherMoney=gather.transform.Find("Money").Find("Number").GetComponent<Text>();
         gatherRaw=gather.transform.Find("Gun").GetComponent<RawImage>();
-        // SetOpen may run before Start, so a chest restored as looted gets its idle animation and
+        // SetOpen may run before Awake, so a chest restored as looted gets its idle animation and
         // disabled trigger here.
         if(!isOpen)
         {
@@ -37,7 +37,7 @@ public class TreasureBox : MonoBehaviour
     public void SetOpen(bool flag)
     {
         isOpen=flag;
-        // Inactive objects cannot drive the animator now; Start applies the looted state once the
+        // Inactive objects cannot drive the animator now; Awake applies the looted state once the
         // chest becomes active.
         if(gameObject.activeInHierarchy&&!isOpen)
         {
