@@ -396,8 +396,10 @@ public static class Scenes
         g.tag = boss ? "Boss" : "Enemie";
         g.layer = 9;
         g.AddComponent<Rigidbody2D>().gravityScale = gravity;
-        if (typeof(T) == typeof(Turtle)) Box<CapsuleCollider2D>(g, width, height);
-        else Box<BoxCollider2D>(g, width, height);
+        // A small enemy's pivot is at its feet, so that it stands in the path grid's row above the ground.
+        float feet = boss ? 0 : height / 2 - 0.1f;
+        if (typeof(T) == typeof(Turtle)) Box<CapsuleCollider2D>(g, width, height, false, feet);
+        else Box<BoxCollider2D>(g, width, height, false, feet);
         g.AddComponent<Animator>().Play("Idle");
         g.AddComponent<SpriteRenderer>();
         if (!boss) g.AddComponent<FindWay>();
@@ -423,7 +425,7 @@ public static class Scenes
         GameObject shell = Make("Shell", turtle.transform);
         shell.tag = "Enemie";
         shell.layer = 9;
-        Box<CapsuleCollider2D>(shell, 1.2f, 1);
+        Box<CapsuleCollider2D>(shell, 1.2f, 1, false, 0.4f);
         TurtleShell shellScript = shell.AddComponent<TurtleShell>();
         shellScript.maxHp = shellScript.HP = 3;
         return root;
