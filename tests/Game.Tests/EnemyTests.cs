@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Tilemaps;
 using Xunit;
 
 public class EnemyTests
@@ -59,5 +61,48 @@ public class EnemyTests
         Assert.False(Play.Get<BoxCollider2D>("RinoZone").enabled);
         Play.Run("frames 150");
         Assert.True(Play.Get<BoxCollider2D>("RinoZone").enabled);
+    }
+
+    [Fact]
+    public void GroundPathRunsAlongTheGroundToUnderThePlayerAndShowMapShowsTheArea()
+    {
+        Play.Level();
+        FindWay way = new GameObject("Walker").AddComponent<FindWay>();
+        way.transform.position = new Vector3(100, 0.1f, 0);
+        Play.Run("frames 1");
+        way.SetGroundPaths(way.transform.position, new Vector3(90, 5, 0));
+        Node first = way.GetNextTarget(null, Vector3.zero);
+        Assert.Equal((99, 0), (first.gridX, first.gridY));
+        way.transform.position = new Vector3(95.3f, 0.1f, 0);
+        Assert.Equal(95, way.GetNextTarget(first, Vector3.zero).gridX);
+        List<Node> path = way.FindGroundPath(way.transform.position, new Vector3(90, 0, 0));
+        Assert.Equal(new[] { 94, 93, 92, 91, 90 }, path.Select(n => n.gridX));
+        Assert.All(path, n => Assert.Equal(0, n.gridY));
+
+        Assert.Contains("Image GriddingMap/StartPoint: (464.00, 40.00)", Play.Run("event GriddingMap ShowMap\nlook"));
+    }
+
+    [Fact]
+    public void GroundPathsHopTwoRowsAndJumpOneCellGapsButNotTallerWallsFlyPathsGoOverAndTheCostCapGivesNull()
+    {
+        Play.Level();
+        Tilemap tiles = Play.Get<Tilemap>("Grid");
+        for (int y = 0; y < 3; y++) tiles.SetTile(new Vector3Int(60, y, 0), new TileBase());
+        for (int y = 0; y < 2; y++) tiles.SetTile(new Vector3Int(50, y, 0), new TileBase());
+        tiles.SetTile(new Vector3Int(70, -1, 0), null);
+        tiles.SetTile(new Vector3Int(70, -2, 0), null);
+        GriddingMap.instance.GetMap();
+        FindWay way = new GameObject("Walker").AddComponent<FindWay>();
+        Play.Run("frames 1");
+
+        Assert.Contains(way.FindGroundPath(new Vector3(45, 0, 0), new Vector3(55, 0, 0)), n => (n.gridX, n.gridY) == (50, 2));
+        List<Node> gap = way.FindGroundPath(new Vector3(65, 0, 0), new Vector3(75, 0, 0));
+        Assert.DoesNotContain(gap, n => n.gridX == 70 || n.gridY != 0);
+        Assert.Null(way.FindGroundPath(new Vector3(55, 0, 0), new Vector3(65, 0, 0)));
+        List<Node> fly = way.FindFlyPath(new Vector3(55, 1, 0), new Vector3(65, 1, 0));
+        Assert.Contains(fly, n => n.gridX == 60 && n.gridY == 3);
+        Assert.DoesNotContain(fly, n => n.isWall);
+        Assert.Null(way.FindGroundPath(new Vector3(100, 0, 0), new Vector3(20, 0, 0)));
+        Assert.Null(way.FindFlyPath(new Vector3(100, 0, 0), new Vector3(20, 0, 0)));
     }
 }
