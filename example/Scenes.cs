@@ -312,8 +312,8 @@ public static class Scenes
         pool.player = player.transform;
         pool.enemiesPrefabs = new[]
         {
-            Enemy<AngryPig>("AngryPig", prefabs, 1, 1, 3, 5, 3, 10, 3, 12, 3),
-            Enemy<Rock>("Rock", prefabs, 1.2f, 1.2f, 3, 6, 2, 10, 0, 12, 3),
+            Enemy<AngryPig>("AngryPig", prefabs, 0.8f, 0.8f, 3, 5, 3, 10, 3, 12, 3),
+            Enemy<Rock>("Rock", prefabs, 0.9f, 0.9f, 3, 6, 2, 10, 0, 12, 3),
             Turtle(prefabs),
             Enemy<Bee>("Bee", prefabs, 1, 1, 0, 4, 4, 0, 8, 15, 3),
             Enemy<Ghost>("Ghost", prefabs, 1, 1, 0, 5, 3, 0, 4, 15, 3),
@@ -396,7 +396,7 @@ public static class Scenes
         g.tag = boss ? "Boss" : "Enemie";
         g.layer = 9;
         g.AddComponent<Rigidbody2D>().gravityScale = gravity;
-        // A small enemy's pivot is at its feet, so that it stands in the path grid's row above the ground.
+        // A small enemy fits in a path grid cell, its pivot at its feet, so that it stands on the node above the ground.
         float feet = boss ? 0 : height / 2 - 0.1f;
         if (typeof(T) == typeof(Turtle)) Box<CapsuleCollider2D>(g, width, height, false, feet);
         else Box<BoxCollider2D>(g, width, height, false, feet);
@@ -413,19 +413,19 @@ public static class Scenes
         enemy.followRange = 80;
         enemy.moneyNumber = money;
         enemy.brithPoint = Make("BirthPoint", root.transform).transform;
-        Make("muzzle", g.transform, -width / 2, 0);
+        Make("muzzle", g.transform, -width / 2, feet);
         return root;
     }
 
     static GameObject Turtle(Transform prefabs)
     {
-        GameObject root = Enemy<Turtle>("Turtle", prefabs, 1.2f, 1, 3, 6, 1.5f, 10, 10, 12, 3);
+        GameObject root = Enemy<Turtle>("Turtle", prefabs, 0.9f, 0.8f, 3, 6, 1.5f, 10, 10, 12, 3);
         Turtle turtle = (Turtle)root.GetComponentInChildren<Enemie>();
-        turtle.muzzle = new[] { turtle.transform.Find("muzzle"), Make("muzzle2", turtle.transform, 0.6f, 0).transform };
+        turtle.muzzle = new[] { turtle.transform.Find("muzzle"), Make("muzzle2", turtle.transform, 0.45f, 0.3f).transform };
         GameObject shell = Make("Shell", turtle.transform);
         shell.tag = "Enemie";
         shell.layer = 9;
-        Box<CapsuleCollider2D>(shell, 1.2f, 1, false, 0.4f);
+        Box<CapsuleCollider2D>(shell, 0.9f, 0.8f, false, 0.3f);
         TurtleShell shellScript = shell.AddComponent<TurtleShell>();
         shellScript.maxHp = shellScript.HP = 3;
         return root;

@@ -11,6 +11,16 @@ public class EnemyTests
     static T[] Live<T>(string holder, string name) where T : Component =>
         Host.Find(holder).GetComponentsInChildren<T>().Where(c => c.gameObject.activeInHierarchy && c.name == name).ToArray();
 
+    /// <summary>Keeps the player dx from the enemy for the given seconds, out of its reach.</summary>
+    static void Keep(Enemie enemy, float dx, int seconds)
+    {
+        for (int i = 0; i < seconds; i++)
+        {
+            Play.MoveTo(enemy.transform.position.x + dx);
+            Play.Run("frames 48");
+        }
+    }
+
     [Fact]
     public void ZoneSpawnsNearThePlayerAndRearmsAtOnceWhenItsEnemyDespawnsAlive()
     {
@@ -104,5 +114,65 @@ public class EnemyTests
         Assert.DoesNotContain(fly, n => n.isWall);
         Assert.Null(way.FindGroundPath(new Vector3(100, 0, 0), new Vector3(20, 0, 0)));
         Assert.Null(way.FindFlyPath(new Vector3(100, 0, 0), new Vector3(20, 0, 0)));
+    }
+
+    [Fact]
+    public void PigChasesOverABlockAndChargesOnlyAfterBeingHit()
+    {
+        Play.Level();
+        GameObject block = new GameObject("Block") { tag = "Ground", layer = 7 };
+        block.transform.position = new Vector3(95.5f, 0.5f, 0);
+        block.AddComponent<BoxCollider2D>();
+        Play.Get<Tilemap>("Grid").SetTile(new Vector3Int(95, 0, 0), new TileBase());
+        GriddingMap.instance.GetMap();
+        Play.MoveTo(89);
+        AngryPig pig = Enemy<AngryPig>("AngryPig");
+        Animator animator = pig.GetComponent<Animator>();
+        Play.Run("frames 500");
+        Assert.InRange(pig.transform.position.x, 85, 93);
+        Assert.False(animator.GetBool("Attack"));
+        pig.Hurt(1);
+        Play.Run("frames 100");
+        Assert.True(animator.GetBool("IsRun") && animator.GetBool("Attack"));
+    }
+
+    [Fact]
+    public void RockSplitsIntoTwoSmallRocksOnItsSplitEvent()
+    {
+        Play.Level();
+        Play.MoveTo(122);
+        Rock rock = Enemy<Rock>("Rock");
+        rock.Hurt(0);
+        Assert.False(rock.isHurt);
+        rock.Hurt(7);
+        Assert.Equal(0, rock.HP);
+        Play.Run("frames 2\nevent EnemiesPool/Rock(Clone)/Rock Split\nframes 12");
+        Assert.True(rock.GetComponent<Animator>().GetBool("Death"));
+        Assert.Equal(2, Live<Rock>("EnemiesPool", "SmallRock").Length);
+    }
+
+    [Fact]
+    public void TurtleShellTakesHitsFirstTheTurtleStandsToFireFromEachMuzzleInTurnAndHidesAgainAfter15Seconds()
+    {
+        Play.Level();
+        Play.MoveTo(150);
+        Turtle turtle = Enemy<Turtle>("Turtle");
+        TurtleShell shell = turtle.GetComponentInChildren<TurtleShell>();
+        Collider2D body = turtle.GetComponent<CapsuleCollider2D>(), shellBox = shell.GetComponent<CapsuleCollider2D>();
+        Assert.True(shellBox.enabled && !body.enabled);
+        Keep(turtle, -6, 11);
+        Animator animator = turtle.GetComponent<Animator>();
+        Assert.True(animator.GetBool("IsFire") && body.enabled && !shellBox.enabled);
+
+        Play.Run("event EnemiesPool/Turtle(Clone)/Turtle Spine\nevent EnemiesPool/Turtle(Clone)/Turtle Spine\nframes 1");
+        EnemiesBullet[] spines = Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet2(Clone)");
+        Assert.Equal(2, spines.Length);
+        Assert.NotEqual(spines[0].transform.position.x, spines[1].transform.position.x, 1);
+        Keep(turtle, -6, 16);
+        Assert.True(animator.GetBool("SpikesIn") && shellBox.enabled && !body.enabled);
+
+        shell.Hurt(3);
+        Play.Run("frames 1");
+        Assert.True(body.enabled && !shellBox.enabled);
     }
 }
