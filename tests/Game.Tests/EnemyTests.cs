@@ -175,4 +175,40 @@ public class EnemyTests
         Play.Run("frames 1");
         Assert.True(body.enabled && !shellBox.enabled);
     }
+
+    [Fact]
+    public void BeeFliesInAndShootsAtThePlayer()
+    {
+        Play.Level();
+        Play.MoveTo(178);
+        Bee bee = Enemy<Bee>("Bee");
+        Play.Run("frames 50");
+        Assert.InRange(bee.transform.position.x, 185, 189.5f);
+        Keep(bee, -5, 6);
+        Assert.True(bee.GetComponent<Animator>().GetBool("Attack"));
+        Play.Run("event EnemiesPool/Bee(Clone)/Bee Spine\nframes 1");
+        Assert.True(Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet0(Clone)").Single().GetComponent<Rigidbody2D>().velocity.x < 0);
+    }
+
+    [Fact]
+    public void GhostShootsFromRangeCloaksAfter15SecondsAndReappearsOnceTransparent()
+    {
+        Play.Level();
+        Play.MoveTo(212);
+        Ghost ghost = Enemy<Ghost>("Ghost");
+        Animator animator = ghost.GetComponent<Animator>();
+        Keep(ghost, -7, 6);
+        Assert.True(animator.GetBool("Attack"));
+        Play.Run("event EnemiesPool/Ghost(Clone)/Ghost GhostFire\nframes 1");
+        Assert.Single(Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet1(Clone)"));
+        Keep(ghost, -7, 10);
+        Assert.True(animator.GetBool("Disappear"));
+
+        Play.Run("event EnemiesPool/Ghost(Clone)/Ghost ChangeSpriteRenderer");
+        ghost.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);
+        Keep(ghost, -7, 6);
+        Assert.False(animator.GetBool("Appear"));
+        Keep(ghost, -7, 2);
+        Assert.True(animator.GetBool("Appear") && !animator.GetBool("DisIdle"));
+    }
 }
