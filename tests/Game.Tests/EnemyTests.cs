@@ -65,7 +65,6 @@ public class EnemyTests
         Play.Run("frames 2\nevent EnemiesPool/Rino(Clone)/Rino UnActive\nframes 2");
         Assert.False(doorLeft.activeSelf || doorRight.activeSelf);
         Assert.True(Host.Find("RinoZone/TreasureBox").activeSelf);
-        Assert.NotEmpty(Live<Money>("MoneyPool", "Coin(Clone)"));
         Play.MoveTo(290);
         Play.Run("frames 8900");
         Assert.False(Play.Get<BoxCollider2D>("RinoZone").enabled);
@@ -210,5 +209,52 @@ public class EnemyTests
         Assert.False(animator.GetBool("Appear"));
         Keep(ghost, -7, 2);
         Assert.True(animator.GetBool("Appear") && !animator.GetBool("DisIdle"));
+    }
+
+    [Fact]
+    public void EnemyBulletsHurtThePlayerVanishOnGroundAndOffScreenAndFanFromAPoolThatGrows()
+    {
+        Play.Level();
+        Play.MoveTo(0);
+        Transform muzzle = new GameObject("Muzzle").transform;
+        EnemiesBulletManager manager = EnemiesBulletManager.instance;
+        manager.ChangeBulletPrefabs(3);
+        foreach (var (x, y, dx, dy) in new[] { (5f, 1f, -1f, 0f), (8f, 3f, 0f, -1f), (8f, 3f, 1f, 0f) })
+        {
+            muzzle.position = new Vector3(x, y, 0);
+            manager.FireMultipleBullets(muzzle, new Vector3(dx, dy, 0), 0, 1, 10, 2);
+        }
+        Play.Run("frames 30");
+        Assert.Equal(8, Play.Player.HP);
+        Assert.Equal(10, Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet3(Clone)").Single().GetComponent<Rigidbody2D>().velocity.x);
+        Play.Run("frames 120");
+        Assert.Empty(Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet3(Clone)"));
+
+        manager.FireMultipleBullets(muzzle, Vector3.left, 0.2f, 7, 10, 2);
+        EnemiesBullet[] fan = Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet3(Clone)");
+        Assert.Equal(7, fan.Select(b => b.GetComponent<Rigidbody2D>().velocity.y).Distinct().Count());
+    }
+
+    [Fact]
+    public void KilledEnemyDropsCoinsOnItsUnActiveEventAndComesBackFromTheGrowingPoolAtFullHp()
+    {
+        Play.Level();
+        Play.MoveTo(88);
+        AngryPig pig = Enemy<AngryPig>("AngryPig");
+        pig.Hurt(5);
+        Play.Run("frames 2");
+        Assert.True(pig.GetComponent<Animator>().GetBool("Death"));
+        Assert.Empty(Live<Money>("MoneyPool", "Coin(Clone)"));
+        Play.Run("event EnemiesPool/AngryPig(Clone)/AngryPig UnActive\nframes 1");
+        Assert.False(pig.gameObject.activeInHierarchy);
+        Assert.NotEmpty(Live<Money>("MoneyPool", "Coin(Clone)"));
+
+        EnemiesPool pool = EnemiesPool.instance;
+        pool.SetNowEnemie(0);
+        pool.StartCoroutine(pool.CreateEnemies(Host.Find("PigZone").transform, 3));
+        Play.Run("frames 40");
+        Assert.Equal(3, Live<AngryPig>("EnemiesPool", "AngryPig").Length);
+        Assert.True(pig.gameObject.activeInHierarchy);
+        Assert.Equal(5, pig.HP);
     }
 }
