@@ -323,6 +323,9 @@ public static class Scenes
             Boss<BeeBoss>("BeeBoss", prefabs, 0, 100, 5, 0, 10, 20),
         };
         ((Ghost)pool.enemiesPrefabs[4].GetComponentInChildren<Enemie>()).maxAtkRange = 10;
+        Animator ghostAnimator = pool.enemiesPrefabs[4].GetComponentInChildren<Animator>();
+        ghostAnimator.stateColors["Idle"] = Color.white;
+        ghostAnimator.stateColors["DisIdle"] = new Color(1, 1, 1, 0);
         BeeBoss beeBoss = (BeeBoss)pool.enemiesPrefabs[8].GetComponentInChildren<Enemie>();
         beeBoss.reentrantPosition = new Transform[5];
         for (int i = 0; i < 5; i++) beeBoss.reentrantPosition[i] = Make("Reentrant" + i, pool.enemiesPrefabs[8].transform, i * 5 - 10, 8 - Math.Abs(i - 2)).transform;

@@ -56,6 +56,8 @@ namespace UnityEngine
         internal Dictionary<string, bool> parameters = new Dictionary<string, bool>();
         internal HashSet<string> triggers = new HashSet<string>();
         internal string state, firstState;
+        /// <summary>The sprite colour a state's clip leaves behind (a fade, say), as the scene gives it.</summary>
+        public Dictionary<string, Color> stateColors = new Dictionary<string, Color>();
 
         public void SetBool(string name, bool value) => parameters[name] = value;
         /// <summary>Also true for a trigger that is set.</summary>
@@ -67,14 +69,14 @@ namespace UnityEngine
             if (firstState == null) firstState = stateName;
             state = stateName;
             triggers.Clear();
+            if (stateColors.TryGetValue(stateName, out Color color)) GetComponent<SpriteRenderer>().color = color;
         }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { name = state };
 
         internal void Restart()
         {
             parameters.Clear();
-            triggers.Clear();
-            state = firstState;
+            if (firstState != null) Play(firstState);
         }
     }
 

@@ -203,8 +203,7 @@ public class EnemyTests
         Keep(ghost, -7, 10);
         Assert.True(animator.GetBool("Disappear"));
 
-        Play.Run("event EnemiesPool/Ghost(Clone)/Ghost ChangeSpriteRenderer");
-        ghost.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);
+        Play.Run("play EnemiesPool/Ghost(Clone)/Ghost DisIdle\nevent EnemiesPool/Ghost(Clone)/Ghost ChangeSpriteRenderer");
         Keep(ghost, -7, 6);
         Assert.False(animator.GetBool("Appear"));
         Keep(ghost, -7, 2);
