@@ -59,7 +59,7 @@ public class NpcTests
         Assert.True(Host.Find("Village").activeSelf);
         Assert.True(Host.Find("BlacksmithHome").activeSelf);
         Vector3 village = Host.Find("Village").transform.position;
-        Assert.Equal(village.x - 5, Host.Find("Player").transform.position.x, 1);
+        Assert.Equal(village.x - 5, Host.Find("Player").transform.position.x, 0.1f);
         Assert.True(Host.Find("Player").transform.position.y > 4);
         Assert.Equal(new List<int> { 3, 0 }, Play.Get<NpcManege>("NpcManege").GetNpc());
     }
