@@ -317,7 +317,7 @@ public static class Scenes
             Turtle(prefabs),
             Enemy<Bee>("Bee", prefabs, 1, 1, 0, 4, 4, 0, 8, 15, 3),
             Enemy<Ghost>("Ghost", prefabs, 1, 1, 0, 5, 3, 0, 4, 15, 3),
-            Boss<Rino>("Rino", prefabs, 3, 250, 4, 25, 4, 15),
+            Boss<Rino>("Rino", prefabs, 3, 250, 4, 25, 2, 15),
             Boss<RockBoss>("RockBoss", prefabs, 3, 100, 3, 25, 12, 15),
             Enemy<Rock>("SmallRock", prefabs, 0.6f, 0.6f, 3, 2, 3, 8, 0, 12, 1),
             Boss<BeeBoss>("BeeBoss", prefabs, 0, 100, 5, 0, 10, 20),
