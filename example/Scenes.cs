@@ -326,6 +326,7 @@ public static class Scenes
         Animator ghostAnimator = pool.enemiesPrefabs[4].GetComponentInChildren<Animator>();
         ghostAnimator.stateColors["Idle"] = Color.white;
         ghostAnimator.stateColors["DisIdle"] = new Color(1, 1, 1, 0);
+        pool.enemiesPrefabs[5].GetComponentInChildren<Animator>().stateSpeeds["Sprint"] = -12;
         BeeBoss beeBoss = (BeeBoss)pool.enemiesPrefabs[8].GetComponentInChildren<Enemie>();
         beeBoss.reentrantPosition = new Transform[5];
         for (int i = 0; i < 5; i++) beeBoss.reentrantPosition[i] = Make("Reentrant" + i, pool.enemiesPrefabs[8].transform, i * 5 - 10, 8 - Math.Abs(i - 2)).transform;

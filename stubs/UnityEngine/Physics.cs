@@ -130,6 +130,9 @@ namespace UnityEngine
             foreach (Rigidbody2D rb in Engine.bodies.ToArray())
             {
                 if (rb.destroyed || !rb.gameObject.activeInHierarchy) continue;
+                Animator clip = rb.GetComponent<Animator>();
+                if (clip != null && clip.state != null && clip.stateSpeeds.TryGetValue(clip.state, out float speed))
+                    rb.velocity.x = speed * Math.Sign(rb.transform.localScale.x);
                 rb.velocity.y -= 9.81f * rb.gravityScale * dt;
                 if (rb.drag > 0) rb.velocity /= 1 + rb.drag * dt;
                 List<Collider2D> mine = live.FindAll(c => !c.isTrigger && c.attachedRigidbody == rb);

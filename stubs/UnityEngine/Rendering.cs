@@ -58,6 +58,8 @@ namespace UnityEngine
         internal string state, firstState;
         /// <summary>The sprite colour a state's clip leaves behind (a fade, say), as the scene gives it.</summary>
         public Dictionary<string, Color> stateColors = new Dictionary<string, Color>();
+        /// <summary>The sideways speed a state's clip moves its body at, along local x (mirrored by localScale), as the scene gives it.</summary>
+        public Dictionary<string, float> stateSpeeds = new Dictionary<string, float>();
 
         public void SetBool(string name, bool value) => parameters[name] = value;
         /// <summary>Also true for a trigger that is set.</summary>
@@ -67,6 +69,7 @@ namespace UnityEngine
         public void Play(string stateName)
         {
             if (firstState == null) firstState = stateName;
+            if (state != null && stateSpeeds.ContainsKey(state) && GetComponent<Rigidbody2D>() is Rigidbody2D body) body.velocity.x = 0;
             state = stateName;
             triggers.Clear();
             if (stateColors.TryGetValue(stateName, out Color color)) GetComponent<SpriteRenderer>().color = color;

@@ -73,19 +73,18 @@ public class BossTests
         Assert.True(Until(() => rhino.GetBool("IsSprint"), 800));
         Play.Run($"play {Rhino} Sprint\nframes 5");
         Assert.False(rhino.GetBool("IsDown"));
-        // The sprint clip carries the rhino forward; here it is set down 2 short of the left door.
-        Host.Find(Rhino).transform.position = new Vector3(247, 1.5f, 0);
-        Play.Run("frames 1");
-        Assert.True(rhino.GetBool("IsDown") && rhino.GetBool("IsHitWall"));
+        Assert.True(Until(() => rhino.GetBool("IsDown") && rhino.GetBool("IsHitWall"), 100));
+        Assert.True(At(Rhino).x < 250);
 
         Play.Run($"play {Rhino} Run");
-        Play.MoveTo(248);
+        float stunned = At(Rhino).x;
+        Play.MoveTo(stunned + 1);
         Assert.Equal(0, Drop(230));
-        Assert.Equal(247, At(Rhino).x, 2);
+        Assert.Equal(stunned, At(Rhino).x, 0.1f);
         Assert.True(Until(() => !rhino.GetBool("IsDown"), 30));
         Assert.False(rhino.GetBool("IsHitWall"));
         Assert.Equal(2, Drop(30));
-        Assert.NotEqual(247, At(Rhino).x, 2);
+        Assert.NotEqual(stunned, At(Rhino).x, 0.1f);
     }
 
     [Fact]

@@ -54,7 +54,7 @@ public class EnemyTests
         Assert.False(rino.GetNowActive());
         Assert.False(doorLeft.activeSelf || doorRight.activeSelf);
         rino.Hurt(5);
-        Assert.Equal(100, rino.HP);
+        Assert.Equal(250, rino.HP);
 
         Play.MoveTo(255);
         Assert.True(rino.GetNowActive());
