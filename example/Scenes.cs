@@ -120,6 +120,7 @@ public static class Scenes
         Ground("Ground", tiles, tile, -30, -2, 430, 0);
         Ground("WallLeft", tiles, tile, -32, -2, -30, 20);
         Ground("WallRight", tiles, tile, 430, -2, 432, 20);
+        Ground("Block", tiles, tile, 112, 0, 113, 1); // a block the ground enemies jump
         GriddingMap grid = Make("GriddingMap").AddComponent<GriddingMap>();
         grid.tilemap = new[] { tiles };
         grid.griddingSize = 1;
