@@ -108,7 +108,7 @@ public class BossTests
     }
 
     /// <summary>The active pooled enemies of the given prefab name.</summary>
-    static int Count(string name) => Host.Find("EnemiesPool").GetComponentsInChildren<Enemie>().Count(e => e.gameObject.activeInHierarchy && e.enemieName == name);
+    static int Count(string name) => Play.Live<Enemie>("EnemiesPool", name).Length;
 
     [Fact]
     public void RockBossRunsLaunchesRocksAndSplitsAfterEnoughDamage()

@@ -8,9 +8,6 @@ public class EnemyTests
 {
     static T Enemy<T>(string name) where T : Enemie => Play.Get<T>($"EnemiesPool/{name}(Clone)/{name}");
 
-    static T[] Live<T>(string holder, string name) where T : Component =>
-        Host.Find(holder).GetComponentsInChildren<T>().Where(c => c.gameObject.activeInHierarchy && c.name == name).ToArray();
-
     /// <summary>Keeps the player dx from the enemy for the given seconds, out of its reach.</summary>
     static void Keep(Enemie enemy, float dx, int seconds)
     {
@@ -30,13 +27,13 @@ public class EnemyTests
         AngryPig pig = Enemy<AngryPig>("AngryPig");
         Assert.InRange(pig.transform.position.x, 97, 100);
         Assert.False(Play.Get<BoxCollider2D>("PigZone").enabled);
-        Assert.Single(Live<AngryPig>("EnemiesPool", "AngryPig"));
+        Assert.Single(Play.Live<AngryPig>("EnemiesPool", "AngryPig"));
 
         pig.Hurt(3);
         Play.MoveTo(290);
         Assert.False(pig.gameObject.activeInHierarchy);
         Assert.True(Play.Get<BoxCollider2D>("PigZone").enabled);
-        Assert.Empty(Live<Money>("MoneyPool", "Coin(Clone)"));
+        Assert.Empty(Play.Live<Money>("MoneyPool", "Coin(Clone)"));
 
         Play.MoveTo(88);
         Play.Run("frames 5");
@@ -147,7 +144,7 @@ public class EnemyTests
         Assert.Equal(0, rock.HP);
         Play.Run("frames 2\nevent EnemiesPool/Rock(Clone)/Rock Split\nframes 12");
         Assert.True(rock.GetComponent<Animator>().GetBool("Death"));
-        Assert.Equal(2, Live<Rock>("EnemiesPool", "SmallRock").Length);
+        Assert.Equal(2, Play.Live<Rock>("EnemiesPool", "SmallRock").Length);
     }
 
     [Fact]
@@ -164,7 +161,7 @@ public class EnemyTests
         Assert.True(animator.GetBool("IsFire") && body.enabled && !shellBox.enabled);
 
         Play.Run("event EnemiesPool/Turtle(Clone)/Turtle Spine\nevent EnemiesPool/Turtle(Clone)/Turtle Spine\nframes 1");
-        EnemiesBullet[] spines = Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet2(Clone)");
+        EnemiesBullet[] spines = Play.Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet2(Clone)");
         Assert.Equal(2, spines.Length);
         Assert.NotEqual(spines[0].transform.position.x, spines[1].transform.position.x, 1);
         Keep(turtle, -6, 16);
@@ -186,7 +183,7 @@ public class EnemyTests
         Keep(bee, -5, 6);
         Assert.True(bee.GetComponent<Animator>().GetBool("Attack"));
         Play.Run("event EnemiesPool/Bee(Clone)/Bee Spine\nframes 1");
-        Assert.True(Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet0(Clone)").Single().GetComponent<Rigidbody2D>().velocity.x < 0);
+        Assert.True(Play.Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet0(Clone)").Single().GetComponent<Rigidbody2D>().velocity.x < 0);
     }
 
     [Fact]
@@ -199,7 +196,7 @@ public class EnemyTests
         Keep(ghost, -7, 6);
         Assert.True(animator.GetBool("Attack"));
         Play.Run("event EnemiesPool/Ghost(Clone)/Ghost GhostFire\nframes 1");
-        Assert.Single(Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet1(Clone)"));
+        Assert.Single(Play.Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet1(Clone)"));
         Keep(ghost, -7, 10);
         Assert.True(animator.GetBool("Disappear"));
 
@@ -225,12 +222,12 @@ public class EnemyTests
         }
         Play.Run("frames 30");
         Assert.Equal(8, Play.Player.HP);
-        Assert.Equal(10, Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet3(Clone)").Single().GetComponent<Rigidbody2D>().velocity.x);
+        Assert.Equal(10, Play.Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet3(Clone)").Single().GetComponent<Rigidbody2D>().velocity.x);
         Play.Run("frames 120");
-        Assert.Empty(Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet3(Clone)"));
+        Assert.Empty(Play.Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet3(Clone)"));
 
         manager.FireMultipleBullets(muzzle, Vector3.left, 0.2f, 7, 10, 2);
-        EnemiesBullet[] fan = Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet3(Clone)");
+        EnemiesBullet[] fan = Play.Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet3(Clone)");
         Assert.Equal(7, fan.Select(b => b.GetComponent<Rigidbody2D>().velocity.y).Distinct().Count());
     }
 
@@ -243,16 +240,16 @@ public class EnemyTests
         pig.Hurt(5);
         Play.Run("frames 2");
         Assert.True(pig.GetComponent<Animator>().GetBool("Death"));
-        Assert.Empty(Live<Money>("MoneyPool", "Coin(Clone)"));
+        Assert.Empty(Play.Live<Money>("MoneyPool", "Coin(Clone)"));
         Play.Run("event EnemiesPool/AngryPig(Clone)/AngryPig UnActive\nframes 1");
         Assert.False(pig.gameObject.activeInHierarchy);
-        Assert.NotEmpty(Live<Money>("MoneyPool", "Coin(Clone)"));
+        Assert.NotEmpty(Play.Live<Money>("MoneyPool", "Coin(Clone)"));
 
         EnemiesPool pool = EnemiesPool.instance;
         pool.SetNowEnemie(0);
         pool.StartCoroutine(pool.CreateEnemies(Host.Find("PigZone").transform, 3));
         Play.Run("frames 40");
-        Assert.Equal(3, Live<AngryPig>("EnemiesPool", "AngryPig").Length);
+        Assert.Equal(3, Play.Live<AngryPig>("EnemiesPool", "AngryPig").Length);
         Assert.True(pig.gameObject.activeInHierarchy);
         Assert.Equal(5, pig.HP);
     }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -34,6 +35,10 @@ static class Play
     }
 
     public static T Get<T>(string path) => Host.Find(path).GetComponent<T>();
+
+    /// <summary>The active components of T under a pool or manager, of the objects so named where a name is given.</summary>
+    public static T[] Live<T>(string holder, string name = null) where T : Component =>
+        Host.Find(holder).GetComponentsInChildren<T>().Where(c => c.gameObject.activeInHierarchy && (name == null || c.name == name)).ToArray();
 
     public static PlayerController Player => Get<PlayerController>("Player");
 

@@ -7,8 +7,6 @@ public class WeaponTests
 {
     static Aim Aim => Play.Get<Aim>("Player/Arm");
 
-    static Bullet[] Flying() => Host.Find("BulletManager").GetComponentsInChildren<Bullet>().Where(b => b.gameObject.activeSelf).ToArray();
-
     static bool Drawn(string gun) => Host.Find("Player/Guns/" + gun).activeSelf;
 
     static RawImage Slot(string slot) => Play.Get<RawImage>("Ui/Backpacker/" + slot + "/Image");
@@ -57,7 +55,7 @@ public class WeaponTests
         Assert.Equal(1, Host.Find("Player/Body").transform.localScale.x);
 
         Play.Run("press Fire1\nframes 1");
-        Bullet bullet = Assert.Single(Flying());
+        Bullet bullet = Assert.Single(Play.Live<Bullet>("BulletManager"));
         Assert.Equal(8, Aim.GetBulletCount());
         Assert.True((bullet.transform.position - gun.Find("muzzle").position).magnitude < 0.01f);
         Vector2 velocity = bullet.GetComponent<Rigidbody2D>().velocity;
@@ -97,7 +95,7 @@ public class WeaponTests
         Play.Run("frames 155\nmouse 1500 300\nframes 2\npress Fire1\nframes 1");
         Assert.Equal(9, Aim.GetBulletCount());
         Vector3 aim = Host.Find("Player/Guns/Pixel-ShotGun/muzzle").transform.right;
-        Vector2[] pellets = Flying().Select(b => b.GetComponent<Rigidbody2D>().velocity).ToArray();
+        Vector2[] pellets = Play.Live<Bullet>("BulletManager").Select(b => b.GetComponent<Rigidbody2D>().velocity).ToArray();
         Assert.Equal(5, pellets.Length);
         Assert.All(pellets, v => Assert.Equal(50, v.magnitude, 3));
         Assert.All(pellets, v => Assert.True(Dot(v.normalized, aim) > 0.98f));
@@ -113,7 +111,7 @@ public class WeaponTests
         Enemie pig = Play.Get<Enemie>("EnemiesPool/AngryPig(Clone)/AngryPig");
         Vector3 target = Camera.main.WorldToScreenPoint(pig.transform.position);
         Play.Run($"mouse {target.x:F0} {target.y:F0}\nframes 2\npress Fire1\nframes 1");
-        GameObject bullet = Assert.Single(Flying()).gameObject;
+        GameObject bullet = Assert.Single(Play.Live<Bullet>("BulletManager")).gameObject;
         for (int i = 0; i < 40 && bullet.activeSelf; i++) Play.Run("frames 1");
         Assert.False(bullet.activeSelf);
         Assert.Equal(4, pig.HP);
@@ -125,14 +123,14 @@ public class WeaponTests
     {
         Loaded();
         Play.Run("mouse 1100 0\nframes 2\npress Fire1\nframes 1");
-        Assert.Single(Flying());
+        Assert.Single(Play.Live<Bullet>("BulletManager"));
         Play.Run("frames 2");
-        Assert.Empty(Flying());
+        Assert.Empty(Play.Live<Bullet>("BulletManager"));
 
         Play.Run("mouse 1500 300\nframes 30\npress Fire1\nframes 30");
-        Assert.Single(Flying());
+        Assert.Single(Play.Live<Bullet>("BulletManager"));
         Play.Run("frames 6");
-        Assert.Empty(Flying());
+        Assert.Empty(Play.Live<Bullet>("BulletManager"));
     }
 
     [Fact]

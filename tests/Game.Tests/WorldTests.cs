@@ -61,7 +61,7 @@ public class WorldTests
         Play.Get<Enemie>("EnemiesPool/AngryPig(Clone)/AngryPig").HP = 0;
         Play.MoveTo(60);
         Play.Run("event EnemiesPool/AngryPig(Clone)/AngryPig UnActive\nframes 100");
-        Money[] coins = Coins();
+        Money[] coins = Play.Live<Money>("MoneyPool");
         Assert.NotEmpty(coins);
         foreach (Money coin in coins)
         {
@@ -75,9 +75,9 @@ public class WorldTests
         Play.MoveTo(60);
         MoneyPool.instance.DropMoneys(Host.Find("EnemiesPool/AngryPig(Clone)").transform, 5);
         Play.Run("frames 8900");
-        Assert.NotEmpty(Coins());
+        Assert.NotEmpty(Play.Live<Money>("MoneyPool"));
         Play.Run("frames 150");
-        Assert.Empty(Coins());
+        Assert.Empty(Play.Live<Money>("MoneyPool"));
     }
 
     [Fact]
@@ -132,6 +132,4 @@ public class WorldTests
         Assert.Null(Play.Get<RawImage>("Ui/Backpacker/PrepareGun/Image").texture);
         Assert.True(Host.Find("Player/Guns/Pixel-Pistol").activeSelf);
     }
-
-    static Money[] Coins() => Host.Find("MoneyPool").GetComponentsInChildren<Money>().Where(m => m.gameObject.activeSelf).ToArray();
 }
