@@ -52,7 +52,7 @@ public static class Scenes
     }
 
     /// <summary>A solid block tagged Ground on layer 7, with its cells in the tilemap.</summary>
-    static void Ground(string name, Tilemap tiles, TileBase tile, int x0, int y0, int x1, int y1, Transform parent = null, bool active = true)
+    static GameObject Ground(string name, Tilemap tiles, TileBase tile, int x0, int y0, int x1, int y1, Transform parent = null, bool active = true)
     {
         GameObject g = Make(name, parent, 0, 0, active);
         g.transform.position = new Vector3((x0 + x1) / 2f, (y0 + y1) / 2f, 0);
@@ -61,6 +61,7 @@ public static class Scenes
         Box<BoxCollider2D>(g, x1 - x0, y1 - y0);
         for (int x = x0; x < x1 && tiles != null; x++)
             for (int y = y0; y < y1; y++) tiles.SetTile(new Vector3Int(x, y, 0), tile);
+        return g;
     }
 
     static GameObject Hint(Transform parent)
@@ -464,10 +465,8 @@ public static class Scenes
     static TreasureBox Arena(EnemiesBirth zone, GameObject gather, Transform plaids)
     {
         int x = (int)zone.transform.position.x;
-        Ground("DoorLeft", null, null, x - 16, 0, x - 15, 10, zone.transform, false);
-        Ground("DoorRight", null, null, x + 15, 0, x + 16, 10, zone.transform, false);
-        zone.door_Left = zone.transform.Find("DoorLeft").gameObject;
-        zone.door_Right = zone.transform.Find("DoorRight").gameObject;
+        zone.door_Left = Ground("DoorLeft", null, null, x - 16, 0, x - 15, 10, zone.transform, false);
+        zone.door_Right = Ground("DoorRight", null, null, x + 15, 0, x + 16, 10, zone.transform, false);
         TreasureBox chest = Chest("TreasureBox", zone.transform, 0, 200, gather, plaids, false);
         chest.transform.position = new Vector3(x + 8, 1, 0);
         zone.TreasureBox = chest.gameObject;

@@ -217,8 +217,8 @@ namespace UnityEngine
             map[source] = g;
             map[source.transform] = g.transform;
             Transform s = source.transform, t = g.transform;
+            if (!(parent is null)) t.SetParent(parent);
             t.localPos = s.localPos; t.localAngle = s.localAngle; t.scale = s.scale;
-            if (!(parent is null)) { t.SetParent(parent); t.localPos = s.localPos; t.localAngle = s.localAngle; t.scale = s.scale; }
             g.SetActive(source.activeSelf);
             foreach (Component c in source.components.Skip(1).ToArray())
             {

@@ -144,7 +144,7 @@ namespace UnityEngine
                     rb.velocity.x = Math.Abs(rb.velocity.x) <= slow ? 0 : rb.velocity.x - Math.Sign(rb.velocity.x) * slow;
                 }
             }
-            Triggers();
+            Triggers(live);
         }
 
         /// <summary>Pushes a body out of solids it was moved into, along the shallower axis.</summary>
@@ -183,9 +183,8 @@ namespace UnityEngine
         }
 
         /// <summary>Sends Enter, Stay and Exit for each overlapping pair in which one is a trigger and one has a body.</summary>
-        static void Triggers()
+        static void Triggers(List<Collider2D> live)
         {
-            List<Collider2D> live = Engine.colliders.FindAll(c => c.live);
             List<(Collider2D, Collider2D)> now = new List<(Collider2D, Collider2D)>();
             for (int i = 0; i < live.Count; i++)
             {
