@@ -189,7 +189,7 @@ public static class Scenes
         Item(Make("NowGun", backpacker.transform).transform, textures[0]);
         Item(Make("PrepareGun", backpacker.transform).transform, textures[1]);
         Transform plaids = Make("Plaids", backpacker.transform).transform;
-        for (int i = 1; i <= 6; i++) Item(Make("Plaid" + i, plaids).transform, i == 1 ? textures[2] : null);
+        for (int i = 1; i <= 6; i++) Item(Make("Plaid" + i, plaids).transform, null);
         equipGun.pixel_Pistol = Item(Make("DefaultGun", backpacker.transform).transform, textures[0]).transform;
         aim.backpacker = backpacker.transform;
         archive.equipGun = equipGun;
@@ -259,8 +259,9 @@ public static class Scenes
         Box<BoxCollider2D>(ladder, 1, 10, true);
 
         TreasureBox chest = Chest("TreasureBox", null, 10, 50, gather, plaids);
-        chest.treasures = new[] { Make("Reward", chest.transform, 0, 0, false).AddComponent<RawImage>() };
-        chest.treasures[0].texture = textures[3];
+        chest.treasures = new[] { Make("Reward", chest.transform, 0, 0, false).AddComponent<RawImage>(), Make("Reward2", chest.transform, 0, 0, false).AddComponent<RawImage>() };
+        chest.treasures[0].texture = textures[2];
+        chest.treasures[1].texture = textures[3];
 
         GameObject chair = Make("Chair", null, 18, 1);
         chair.tag = "Chair";
@@ -270,13 +271,11 @@ public static class Scenes
 
         GameObject village = Make("Village", null, 70, 1, false);
         village.AddComponent<SpriteRenderer>();
-        GameObject home = Make("BlacksmithHome", null, 72, 1, false);
-        home.AddComponent<SpriteRenderer>();
         GameObject festival = Make("VillageHeadEvent", null, 36, 3, false);
         festival.AddComponent<SpriteRenderer>();
 
         Blacksmith blacksmith = Npc<Blacksmith>("Blacksmith", 26, 4, dialogue);
-        blacksmith.SpecialEvent = new[] { shop, null, village, home };
+        blacksmith.SpecialEvent = new[] { shop, null, village, village };
         blacksmith.needDisappear = true;
         blacksmith.needFollow = true;
         VillageHead villageHead = Npc<VillageHead>("VillageHead", 34, 3, dialogue);
@@ -401,7 +400,10 @@ public static class Scenes
         GameObject g = Make(name, root.transform);
         g.tag = boss ? "Boss" : "Enemie";
         g.layer = 9;
-        g.AddComponent<Rigidbody2D>().gravityScale = gravity;
+        Rigidbody2D body = g.AddComponent<Rigidbody2D>();
+        body.gravityScale = gravity;
+        // A flyer's drag takes a hit's push away within about a second.
+        if (gravity == 0) body.drag = 5;
         // A small enemy fits in a path grid cell, its pivot at its feet, so that it stands on the node above the ground.
         float feet = boss ? 0 : height / 2 - 0.1f;
         if (typeof(T) == typeof(Turtle)) Box<CapsuleCollider2D>(g, width, height, false, feet);

@@ -150,6 +150,7 @@ public class Archive : MonoBehaviour
         player.money = save.money;
 
         //加载背包
+        equipGun.GetEquipGun();
         if (save.equipGunImage[0] != null)
         {
             Texture nowTexture = GunTexture.Find(save.equipGunImage[0]).GetComponent<RawImage>().texture;//获取图片队形
@@ -172,14 +173,14 @@ public class Archive : MonoBehaviour
 
             }
         }
+        // 设置枪支等级
+        gunFactoryBase.SetGunGrade(save.gunGrade);
         // 设置当前枪支
         transform.Find("Arm").GetComponent<Aim>().SetNowGun();
         //加载场景，设置宝箱状态
         treasureBoxManage.SetTreasureBox(save.treasureBoxIsOpen);
         // 加载场景，更新对话状态
         npcManege.SetNpc(save.npcNumber);
-        // 设置枪支等级
-        gunFactoryBase.SetGunGrade(save.gunGrade);
     }
 
     // 进入检查点动画

@@ -133,6 +133,11 @@ public class BeeBoss : Enemie
                 restTime = 0;
                 return;
             }
+            // While resting the boss takes no decision and does not move.
+            if (isRest)
+            {
+                return;
+            }
 
             //¹¥»÷¡¢³å´Ì¡¢×·»÷×´Ì¬×ªÒÆ
             if (hitInfo && hitInfo.collider.gameObject.tag == "Player")

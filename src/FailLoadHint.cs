@@ -8,8 +8,8 @@ public class FailLoadHint : MonoBehaviour
 {
     private float time;    
 
-    // Start is called before the first frame update
-    void Start()
+    // 每次显示时重置计时
+    void OnEnable()
     {
         time = 0;
     }    

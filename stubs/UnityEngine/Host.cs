@@ -65,7 +65,7 @@ namespace UnityEngine
 
         static string PathOf(GameObject g) => g.transform.parent is null ? g.name : PathOf(g.transform.parent.gameObject) + "/" + g.name;
 
-        /// <summary>Each active Text, RawImage, Image and SpriteRenderer, in hierarchy order.</summary>
+        /// <summary>Each active Text, RawImage, Image, SpriteRenderer, Slider and Scrollbar, in hierarchy order.</summary>
         public static string Look()
         {
             StringBuilder screen = new StringBuilder();
@@ -80,7 +80,9 @@ namespace UnityEngine
                             Text t when t.enabled => "Text " + PathOf(g) + ": " + t.text,
                             RawImage r when r.enabled => "RawImage " + PathOf(g) + ": " + (r.texture == null ? "none" : r.texture.name) + (r.color.a <= 0 ? " (transparent)" : ""),
                             Image i when i.enabled => "Image " + PathOf(g) + ": " + g.GetComponent<RectTransform>().sizeDelta,
-                            SpriteRenderer s when s.enabled => "Sprite " + PathOf(g) + ": " + (Vector2)g.transform.position,
+                            SpriteRenderer s when s.enabled => "Sprite " + PathOf(g) + ": " + (Vector2)g.transform.position + (s.color.a <= 0 ? " (transparent)" : ""),
+                            Slider l when l.enabled => "Slider " + PathOf(g) + ": " + l.value,
+                            Scrollbar b when b.enabled => "Scrollbar " + PathOf(g) + ": " + b.size,
                             _ => null
                         };
                         if (shown != null) screen.AppendLine(shown);

@@ -14,6 +14,7 @@ public class BackpackTests
     public void BOpensThePausedBackpackDragSwapsAndClosingDrawsTheCurrentGun()
     {
         Play.Level();
+        Play.OpenFirstChest();
         Play.Run("frames 5\npress b\nframes 1");
         Assert.True(Backpack.activeSelf);
         Assert.False(Host.Find("Ui/StatusBar/GetBulletHint").activeSelf);

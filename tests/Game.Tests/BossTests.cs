@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -174,6 +175,18 @@ public class BossTests
         Assert.Equal(3, Drop(150));
         Assert.Equal(0, Drop(100));
         Assert.Equal(At("Player").x, At(BeeBoss).x, 0.5f);
+
+        // Once 30 s idle, the boss rests: it does not rise to its height above the player though it has a target.
+        // A push, such as a bullet's, fades within the rest.
+        Play.Run($"play {BeeBoss} Idle");
+        FieldInfo rest = typeof(BeeBoss).GetField("isRest", BindingFlags.NonPublic | BindingFlags.Instance);
+        Assert.True(Until(() => (bool)rest.GetValue(script), 1600));
+        Transform body = Host.Find(BeeBoss).transform;
+        body.position = At("Player") + Vector3.up * 0.5f;
+        body.GetComponent<Rigidbody2D>().velocity = new Vector2(1, 0);
+        for (int i = 0; i < 100; i++) Play.Run($"event {BeeBoss} UnAttack\nframes 1");
+        Assert.Equal(At("Player").y + 0.5f, body.position.y, 2);
+        Assert.True(body.GetComponent<Rigidbody2D>().velocity.x < 0.01f);
 
         Enemie enemie = Play.Get<Enemie>(BeeBoss);
         enemie.Hurt(100);

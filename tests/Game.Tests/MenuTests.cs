@@ -37,6 +37,7 @@ public class MenuTests
         Play.Start(0);
         Assert.Contains("Text Menu/FailLoadHint/Text: No save", Play.Run("click Menu/Panel/Continue\nframes 1\npress Fire1\nframes 1\nlook"));
         Assert.DoesNotContain("FailLoadHint", Play.Run("frames 100\npress Fire1\nframes 1\nlook"));
+        Assert.Contains("FailLoadHint", Play.Run("click Menu/Panel/Continue\nframes 2\npress Fire1\nframes 1\nlook"));
     }
 
     [Fact]

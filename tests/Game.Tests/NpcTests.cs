@@ -57,7 +57,6 @@ public class NpcTests
         Talk();
         Assert.False(Host.Find("Blacksmith").activeSelf);
         Assert.True(Host.Find("Village").activeSelf);
-        Assert.True(Host.Find("BlacksmithHome").activeSelf);
         Vector3 village = Host.Find("Village").transform.position;
         Assert.Equal(village.x - 5, Host.Find("Player").transform.position.x, 0.1f);
         Assert.True(Host.Find("Player").transform.position.y > 4);

@@ -42,6 +42,13 @@ static class Play
 
     public static PlayerController Player => Get<PlayerController>("Player");
 
+    /// <summary>Opens the first chest, which puts the SMG and the shotgun in the empty backpack, and closes the gather view.</summary>
+    public static void OpenFirstChest()
+    {
+        MoveTo(10);
+        Run("press Interaction\nframes 1\npress Fire1\nframes 1");
+    }
+
     /// <summary>Puts the player at x on the ground and lets physics settle.</summary>
     public static void MoveTo(float x, float y = 1)
     {

@@ -95,7 +95,7 @@ public class PlayerTests
         Play.Level();
         PlayerController p = Play.Player;
         Play.MoveTo(18);
-        Play.Run("press Interaction\nframes 1\npress Fire1\nframes 1");
+        Play.Run("press Interaction\nframes 1\npress Fire1\nframes 1\npress q\nframes 1");
         Play.MoveTo(50);
 
         p.Hurt(p.HP + 5);
@@ -111,6 +111,7 @@ public class PlayerTests
         Assert.Contains("HPText: 10/10", revived);
         Assert.DoesNotContain("DieView", revived);
         Assert.Equal(18, Host.Find("Player").transform.position.x, 1);
+        Assert.Contains("RawImage Ui/StatusBar/NowGun/Image: Pixel-Pistol\nRawImage Ui/StatusBar/PrepareGun/Image: Pixel-Rifle\n", revived);
         Play.Run("frames 60\naxis Horizontal 1\nframes 10");
         Assert.Equal(20, Host.Find("Player").transform.position.x, 1);
     }

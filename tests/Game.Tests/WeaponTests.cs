@@ -161,6 +161,7 @@ public class WeaponTests
     {
         Loaded();
         Play.Player.money = 350;
+        Play.Get<RawImage>("Ui/Backpacker/Plaids/Plaid1/Image").texture = GunTexture("Pixel-SMG");
         Play.Get<RawImage>("Ui/Backpacker/Plaids/Plaid2/Image").texture = GunTexture("Pixel-Pistol");
         Host.Find("Ui/GunGrade").SetActive(true);
         Assert.Equal(0, Time.timeScale);

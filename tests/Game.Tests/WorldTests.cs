@@ -15,9 +15,9 @@ public class WorldTests
         Assert.True(Host.Find("TreasureBox/Hint").activeSelf);
         string opened = Play.Run("press Interaction\nframes 1\nlook");
         Assert.Contains("Text Ui/Gather/Money/Number: 50", opened);
-        Assert.Contains("RawImage Ui/Gather/Gun: Pixel-ShotGun\n", opened);
+        Assert.Contains("RawImage Ui/Gather/Gun: Pixel-SMG\n", opened);
         Assert.DoesNotContain("TreasureBox/Hint", opened);
-        Assert.Equal("Pixel-ShotGun", Play.Get<RawImage>("Ui/Backpacker/Plaids/Plaid2/Image").texture.name);
+        Assert.Equal(("Pixel-SMG", "Pixel-ShotGun"), (Play.Get<RawImage>("Ui/Backpacker/Plaids/Plaid1/Image").texture.name, Play.Get<RawImage>("Ui/Backpacker/Plaids/Plaid2/Image").texture.name));
         Assert.True(Play.Get<Animator>("TreasureBox").GetBool("IsOpen"));
         Assert.Equal((50, 2, 20), (Play.Player.money, Play.Player.grade, Play.Player.experience));
 
@@ -84,9 +84,9 @@ public class WorldTests
     public void ChairSavesOncePerVisitAndContinueRestoresTheSavedState()
     {
         Play.Level();
-        Play.MoveTo(10);
-        Play.Run("press Interaction\nframes 1\npress Fire1\nframes 1");
-        Play.Get<GunFactoryBase>("Player/Guns").UpGunGrade("Pixel-Rifle");
+        Play.OpenFirstChest();
+        Play.Get<GunFactoryBase>("Player/Guns").UpGunGrade("Pixel-Pistol");
+        Play.Get<GunFactoryBase>("Player/Guns").UpGunGrade("Pixel-Pistol");
         Play.Get<Npc>("Blacksmith").SetTextCount(2);
         Play.Player.HP = 3;
         Play.MoveTo(18);
@@ -112,13 +112,14 @@ public class WorldTests
         Assert.False(Play.Get<BoxCollider2D>("TreasureBox").enabled);
         Assert.Equal("Pixel-ShotGun", Play.Get<RawImage>("Ui/Backpacker/Plaids/Plaid2/Image").texture.name);
         Assert.Equal(2, Play.Get<Npc>("Blacksmith").GetTextCount());
-        Assert.Equal(1, Play.Get<GunFactoryBase>("Player/Guns").GetGunGrade("Pixel-Rifle"));
+        Assert.Contains("BulletCount: 子弹数；11", Play.Run("frames 200\nlook"));
     }
 
     [Fact]
     public void SaveKeepsBothSlotsWhenOneIsEmpty()
     {
         Play.Level();
+        Play.OpenFirstChest();
         Play.Run("press b\nframes 1\ndrag Ui/Backpacker/PrepareGun/Image Ui/Backpacker/Plaids/Plaid3/Image\npress b\nframes 1");
         Play.MoveTo(18);
         Play.Run("press Interaction\nframes 1\npress Fire1\nframes 1");
