@@ -259,9 +259,7 @@ public static class Scenes
         Box<BoxCollider2D>(ladder, 1, 10, true);
 
         TreasureBox chest = Chest("TreasureBox", null, 10, 50, gather, plaids);
-        chest.treasures = new[] { Make("Reward", chest.transform, 0, 0, false).AddComponent<RawImage>(), Make("Reward2", chest.transform, 0, 0, false).AddComponent<RawImage>() };
-        chest.treasures[0].texture = textures[2];
-        chest.treasures[1].texture = textures[3];
+        chest.treasures = gunTexture.GetComponentsInChildren<RawImage>()[2..]; // the SMG and the shotgun
 
         GameObject chair = Make("Chair", null, 18, 1);
         chair.tag = "Chair";

@@ -78,9 +78,9 @@ namespace UnityEngine
                         string shown = c switch
                         {
                             Text t when t.enabled => "Text " + PathOf(g) + ": " + t.text,
-                            RawImage r when r.enabled => "RawImage " + PathOf(g) + ": " + (r.texture == null ? "none" : r.texture.name) + (r.color.a <= 0 ? " (transparent)" : ""),
+                            RawImage r when r.enabled => "RawImage " + PathOf(g) + ": " + (r.texture == null ? "none" : r.texture.name) + Faded(r.color),
                             Image i when i.enabled => "Image " + PathOf(g) + ": " + g.GetComponent<RectTransform>().sizeDelta,
-                            SpriteRenderer s when s.enabled => "Sprite " + PathOf(g) + ": " + (Vector2)g.transform.position + (s.color.a <= 0 ? " (transparent)" : ""),
+                            SpriteRenderer s when s.enabled => "Sprite " + PathOf(g) + ": " + (Vector2)g.transform.position + Faded(s.color),
                             Slider l when l.enabled => "Slider " + PathOf(g) + ": " + l.value,
                             Scrollbar b when b.enabled => "Scrollbar " + PathOf(g) + ": " + b.size,
                             _ => null
@@ -90,6 +90,8 @@ namespace UnityEngine
                 }
             return screen.ToString();
         }
+
+        static string Faded(Color c) => c.a <= 0 ? " (transparent)" : "";
 
         /// <summary>Runs commands from a reader until it ends or the game quits.</summary>
         public static void Run(TextReader input)

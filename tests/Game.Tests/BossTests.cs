@@ -182,11 +182,12 @@ public class BossTests
         FieldInfo rest = typeof(BeeBoss).GetField("isRest", BindingFlags.NonPublic | BindingFlags.Instance);
         Assert.True(Until(() => (bool)rest.GetValue(script), 1600));
         Transform body = Host.Find(BeeBoss).transform;
+        Rigidbody2D pushed = body.GetComponent<Rigidbody2D>();
         body.position = At("Player") + Vector3.up * 0.5f;
-        body.GetComponent<Rigidbody2D>().velocity = new Vector2(1, 0);
+        pushed.velocity = new Vector2(1, 0);
         for (int i = 0; i < 100; i++) Play.Run($"event {BeeBoss} UnAttack\nframes 1");
         Assert.Equal(At("Player").y + 0.5f, body.position.y, 2);
-        Assert.True(body.GetComponent<Rigidbody2D>().velocity.x < 0.01f);
+        Assert.True(pushed.velocity.x < 0.01f);
 
         Enemie enemie = Play.Get<Enemie>(BeeBoss);
         enemie.Hurt(100);
