@@ -31,15 +31,14 @@ public class AStar: MonoBehaviour
     // 四舍五入
     private int Roundoff(float f)
     {
-        // Rounds half up only for non-negative values; the cast truncates toward zero, so -1.5
-        // becomes -1 rather than -2.
-        if (f >= ((int)f + 0.5))
+        // Rounds half up, negatives too: -1.5 becomes -1 and -1.7 becomes -2.
+        if (f >= (Mathf.FloorToInt(f) + 0.5))
         {
-            return (int)f + 1;
+            return Mathf.FloorToInt(f) + 1;
         }
         else
         {
-            return (int)f;
+            return Mathf.FloorToInt(f);
         }
     }
 
@@ -70,9 +69,10 @@ public class AStar: MonoBehaviour
         _openList = new List<Node>();
         _closedlist = new List<Node>();
         _openList.Add(startPoint);
+        startPoint.gCost = 0;
 
-        // Costs and parents are never reset between searches, so values left over from an earlier
-        // search can decide whether a neighbour gets updated.
+        // Only the start's cost is reset; every other node gets its cost and parent when it joins
+        // the open list.
         while (_openList.Count > 0)
         {
             //拿到开放列表中，fCost最低的点
@@ -249,6 +249,7 @@ public class AStar: MonoBehaviour
         _openList = new List<Node>();
         _closedlist = new List<Node>();
         _openList.Add(startPoint);
+        startPoint.gCost = 0;
 
         while (_openList.Count > 0)
         {

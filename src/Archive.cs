@@ -129,7 +129,7 @@ public class Archive : MonoBehaviour
         {
             DataContractSerializer serializer = new DataContractSerializer(typeof(Save));
             // 执行反序列化命令，读取存档文件
-            FileStream file = File.Open(Application.dataPath + "/saveGame.txt", FileMode.Open);
+            using FileStream file = File.Open(Application.dataPath + "/saveGame.txt", FileMode.Open);
             // 使用读取到的文件构建类
             Save save = (Save)serializer.ReadObject(file);
             file.Close();
@@ -189,15 +189,18 @@ public class Archive : MonoBehaviour
         if (collision.tag == "Chair")
         {
             dialogueHint.SetActive(true);
+            isChair = true;
         }
     }
     /// <summary>
     /// This allows one save per visit to a checkpoint; leaving the chair's trigger resets it.
     /// </summary>
     private bool isArchive;
-    private void OnTriggerStay2D(Collider2D collision)
+    private bool isChair;// 是否在检查点范围内
+    // 按键在Update中读取：物理回调并非每帧都有，刚体休眠时也不会调用
+    private void Update()
     {
-        if (! isArchive && collision.tag == "Chair" && Input.GetButtonDown("Interaction"))
+        if (! isArchive && isChair && Input.GetButtonDown("Interaction"))
         {
             // Health is refilled before saving, though the save stores only maxHp and loading sets
             // HP from it anyway.
@@ -213,6 +216,7 @@ public class Archive : MonoBehaviour
     {
         if (collision.tag == "Chair")
         {
+            isChair = false;
             isArchive = false;
             dialogueHint.SetActive(false);
         }

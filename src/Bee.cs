@@ -64,14 +64,12 @@ public class Bee : Enemie
         // the player.
         hitInfo = Physics2D.Raycast(transform.position, direction, atkRange, 1 << 6 | 1 << 7);
 
-        // Leaving followRange from the spawn point drops pathing for this step, but the range
-        // checks below set isFindingPath again.
+        // Leaving followRange from the spawn point stops pathing and attacking.
         if (Vector3.Distance(brithPoint.position, transform.position) > followRange)
         {
             isFindingPath = false;
         }
-
-        if (distance <= atkRange && hitInfo && hitInfo.collider.gameObject.tag == "Player")
+        else if (distance <= atkRange && hitInfo && hitInfo.collider.gameObject.tag == "Player")
         {
             isFindingPath = false;
             isAtk = true;

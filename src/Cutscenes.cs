@@ -47,6 +47,7 @@ public class Cutscenes : MonoBehaviour
         {
             // If loading times out, control returns to scene 0.
             SceneManager.LoadScene(0);
+            yield break;
         }
         sceneAsync.allowSceneActivation = true;
     }

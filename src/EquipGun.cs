@@ -82,6 +82,11 @@ public class EquipGun : MonoBehaviour
 
         prepareGunImage.SetParent(nowGun);
         prepareGunImage.position = nowGun.position;
+
+        // 交换引用，使其仍指向各自槽位中的图片
+        Transform t = nowGunImage;
+        nowGunImage = prepareGunImage;
+        prepareGunImage = t;
     }
 
     public void DefaultGun()

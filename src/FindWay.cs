@@ -12,10 +12,10 @@ public class FindWay : AStar
     //创建路径
     public void SetGroundPaths(Vector3 position, Vector3 player)
     {
-        // Targets the ground under the player on layer 7. If nothing is within 20 units, hit.point
-        // is (0,0) and the search aims there.
+        // Targets the ground under the player on layer 7. If nothing is within 20 units, the
+        // search aims at the player itself.
         RaycastHit2D target = Physics2D.Raycast(player, Vector2.down, 20.0f, 1 << 7);
-        paths = FindGroundPath(position, target.point);
+        paths = FindGroundPath(position, target ? (Vector3)target.point : player);
  
         count = 0;
     }

@@ -69,7 +69,7 @@ public class Ghost : Enemie
         isAtk = false;
 
         direction = player.position - transform.position;
-        hitInfo = Physics2D.Raycast(transform.position, direction, atkRange, 1 << 6 | 1 << 7);
+        hitInfo = Physics2D.Raycast(transform.position, direction, maxAtkRange, 1 << 6 | 1 << 7);
 
         if (Vector3.Distance(brithPoint.position, transform.position) > followRange)
         {

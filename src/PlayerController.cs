@@ -52,8 +52,8 @@ public class PlayerController : MonoBehaviour
 
         anim = body.GetComponent<Animator>();
 
-        // Index equals grade, so slot 0 is unused and slots 21 to 24 stay 0; with no cap on grade,
-        // past 20 every frame levels up, and past 24 the lookup throws.
+        // Index equals grade, so slot 0 is unused and slots 21 to 24 stay 0; UpGrade stops at grade
+        // 21, past the last filled slot.
         needExperience=new int[25];
         for(int i = 1; i <= 20; i++)
         {
@@ -119,7 +119,7 @@ public class PlayerController : MonoBehaviour
     {
         // Only one level is gained per frame, so leftover experience carries into the following
         // frames.
-        if(experience >= needExperience[grade])
+        if(grade <= 20 && experience >= needExperience[grade])
         {
             maxHp += 2;
             experience -= needExperience[grade];
@@ -175,7 +175,7 @@ public class PlayerController : MonoBehaviour
     {
         if (Input.GetAxis("Vertical") != 0)
         {
-            Vector3 moveVelocity = Vector3.up;
+            Vector3 moveVelocity = Input.GetAxis("Vertical") > 0 ? Vector3.up : Vector3.down;
             transform.position += moveVelocity * climbPower * Time.deltaTime;
             anim.SetBool("isRun", true);
         }

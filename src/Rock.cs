@@ -64,11 +64,11 @@ public class Rock : Enemie
             UnActive();
         }
 
-        // Leaving followRange from brithPoint drops the follow flag; it only returns when the
-        // player comes within searchRange.
+        // Leaving followRange from brithPoint drops the follow flag and stops the chase.
         if (Vector3.Distance(brithPoint.position, transform.position) > followRange)
         {
             isFollow = false;
+            isFindingPath = false;
         }
         else if (distance <= searchRange)
         {

@@ -11,6 +11,7 @@ public class Transmission : MonoBehaviour
     /// last use.
     /// </summary>
     float OpenTime;
+    Transform player;// 范围内的玩家
 
     private void FixedUpdate() {
         if (OpenTime < 4)
@@ -21,26 +22,29 @@ public class Transmission : MonoBehaviour
     }
 
     private void OnTriggerEnter2D(Collider2D collision) {
+        if (collision.tag == "Player") player = collision.transform;
         if (OpenTime > 3&&collision.tag == "Player") {
             dialogueHint.SetActive(true);
         }
     }
 
-    private void OnTriggerStay2D(Collider2D collision) {
-        if (OpenTime > 3 && collision.tag == "Player"&&Input.GetButtonDown("Interaction"))
+    // 按键在Update中读取：物理回调并非每帧都有，刚体休眠时也不会调用
+    private void Update() {
+        if (OpenTime > 3 && player != null&&Input.GetButtonDown("Interaction"))
         {
             OpenTime = 0;
             dialogueHint.SetActive(false);
             loadView.SetActive(true);
             // The loading view is switched on so that UiController freezes the player for a short
             // time after the teleport.
-            collision.transform.position = destination.position;
+            player.position = destination.position;
         }
     }
 
     private void OnTriggerExit2D(Collider2D collision) {
         if (collision.tag == "Player")
         {
+            player = null;
             dialogueHint.SetActive(false);        }
     }
 }

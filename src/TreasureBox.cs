@@ -17,6 +17,7 @@ public class TreasureBox : MonoBehaviour
     private Animator animator;//动画组件
     private BoxCollider2D boxCollider;//触发器
     public int money;//金钱
+    private Collider2D player;//范围内的玩家
 
     // Start is called before the first frame update
     void Awake()
@@ -57,26 +58,28 @@ public class TreasureBox : MonoBehaviour
             if(collision.tag=="Player")
             {
                 dialogueHint.SetActive(true);
+                player=collision;
             }
         }
     }   
     
-    private void OnTriggerStay2D(Collider2D collision)
+    // 按键在Update中读取：物理回调并非每帧都有，刚体休眠时也不会调用
+    private void Update()
     {
         if(isOpen)
         {//宝箱打开时
-            // GetButtonDown is true for one frame only, so the check runs every stay frame while
-            // the player overlaps.
-            if(collision.tag=="Player"&&Input.GetButtonDown("Interaction"))
+            // GetButtonDown is true for one frame only, so the check runs every frame while the
+            // player is inside the trigger.
+            if(player!=null&&Input.GetButtonDown("Interaction"))
             {//获取奖励
-                // Cleared first so later stay callbacks in the same overlap cannot grant the
-                // reward twice.
+                // Cleared first so later frames in the same overlap cannot grant the reward
+                // twice.
                 isOpen=false;//状态改变
                 dialogueHint.SetActive(false);
                 animator.SetTrigger("IsOpen");//设置动画
 
                 //获取玩家
-                PlayerController obj=collision.GetComponent<PlayerController>();
+                PlayerController obj=player.GetComponent<PlayerController>();
                 obj.money+=money;//金钱增加
                 // Experience gained equals the money amount.
                 obj.experience+=money;//经验增加
@@ -132,6 +135,7 @@ public class TreasureBox : MonoBehaviour
     {
         if(collision.tag == "Player")
         {//当玩家离开
+            player=null;
             dialogueHint.SetActive(false);//隐藏提示物
         }
     }

@@ -98,6 +98,7 @@ public class Turtle : Enemie
         if (Vector3.Distance(brithPoint.position, transform.position) > followRange)
         {
             isFollow = false;
+            isFindingPath = false;
         }
         //当是进入站立状态则启动攻击条件
         else if (attackTime > 10f && !isJumping && !capsuleCollider.enabled
@@ -128,6 +129,9 @@ public class Turtle : Enemie
             if (animator.GetCurrentAnimatorStateInfo(0).IsName("Idle_2"))
             {
                 animator.SetTrigger("SpikesIn");
+                capsuleCollider.enabled = false;
+                childCapsuleCollider.enabled = true;
+                HaveShellIdle = true;
             }
             return;
         }

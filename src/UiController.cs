@@ -79,6 +79,7 @@ public class UiController : MonoBehaviour
         
         // The backpack toggles with B only when no other view is open, or when the backpack itself
         // is open so it can be closed.
+        isOpenView = gather.activeInHierarchy || saveView.activeInHierarchy;
         if (isOpenView == false || backpackerIsOpen)
         {
             if (Input.GetKeyDown("b"))

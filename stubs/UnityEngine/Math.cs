@@ -124,6 +124,7 @@ namespace UnityEngine
         public static int Abs(int i) => Math.Abs(i);
         public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static float Floor(float f) => (float)Math.Floor(f);
+        public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
     }
 

@@ -56,8 +56,8 @@ public class BackpackTests
         foreach (string view in new[] { "Ui/Gather", "Ui/Save" })
         {
             Host.Find(view).SetActive(true);
-            Play.Run("frames 5");
-            Assert.True(Host.Find(view).activeSelf);
+            Play.Run("press b\nframes 5");
+            Assert.True(Host.Find(view).activeSelf && !Backpack.activeSelf);
             Play.Run("press Fire1\nframes 1");
             Assert.False(Host.Find(view).activeSelf);
         }

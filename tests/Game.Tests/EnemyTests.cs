@@ -84,6 +84,8 @@ public class EnemyTests
         List<Node> path = way.FindGroundPath(way.transform.position, new Vector3(90, 0, 0));
         Assert.Equal(new[] { 94, 93, 92, 91, 90 }, path.Select(n => n.gridX));
         Assert.All(path, n => Assert.Equal(0, n.gridY));
+        way.FindGroundPath(new Vector3(100, 0, 0), new Vector3(31, 0, 0));
+        Assert.Equal(40, way.FindGroundPath(new Vector3(31, 0, 0), new Vector3(40, 0, 0)).Last().gridX);
 
         Assert.Contains("Image GriddingMap/StartPoint: (464.00, 40.00)", Play.Run("event GriddingMap ShowMap\nlook"));
     }
@@ -138,6 +140,10 @@ public class EnemyTests
         Play.Level();
         Play.MoveTo(122);
         Rock rock = Enemy<Rock>("Rock");
+        rock.followRange = 5;
+        Play.MoveTo(100);
+        Play.Run("frames 400");
+        Assert.InRange(rock.transform.position.x, 124, 126);
         rock.Hurt(0);
         Assert.False(rock.isHurt);
         rock.Hurt(7);
@@ -170,6 +176,9 @@ public class EnemyTests
         shell.Hurt(3);
         Play.Run("frames 1");
         Assert.True(body.enabled && !shellBox.enabled);
+        turtle.followRange = 0;
+        Play.Run("play EnemiesPool/Turtle(Clone)/Turtle Idle_2\nframes 2");
+        Assert.True(shellBox.enabled && !body.enabled);
     }
 
     [Fact]
@@ -193,7 +202,7 @@ public class EnemyTests
         Play.MoveTo(212);
         Ghost ghost = Enemy<Ghost>("Ghost");
         Animator animator = ghost.GetComponent<Animator>();
-        Keep(ghost, -7, 6);
+        Keep(ghost, -9, 6);
         Assert.True(animator.GetBool("Attack"));
         Play.Run("event EnemiesPool/Ghost(Clone)/Ghost GhostFire\nframes 1");
         Assert.Single(Play.Live<EnemiesBullet>("EnemiesBulletManager", "EnemyBullet1(Clone)"));

@@ -29,6 +29,8 @@ public class PlayerTests
         Assert.Equal(0, rb.gravityScale);
         Play.Run("axis Vertical 1\nframes 50\naxis Vertical 0");
         Assert.Equal(6, player.position.y, 1);
+        Play.Run("axis Vertical -1\nframes 20\naxis Vertical 0");
+        Assert.Equal(4, player.position.y, 1);
         Play.Run("axis Horizontal 1\nframes 10\naxis Horizontal 0");
         Assert.Equal(5, rb.gravityScale);
 
@@ -87,6 +89,9 @@ public class PlayerTests
         Assert.Equal((2, 39), (p.grade, p.experience));
         Play.Run("frames 1");
         Assert.Equal((3, 0, 14f), (p.grade, p.experience, p.maxHp));
+        p.experience = 100000;
+        Play.Run("frames 30");
+        Assert.Equal((21, 50f), (p.grade, p.maxHp));
     }
 
     [Fact]

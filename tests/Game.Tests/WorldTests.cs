@@ -19,6 +19,7 @@ public class WorldTests
         Assert.DoesNotContain("TreasureBox/Hint", opened);
         Assert.Equal(("Pixel-SMG", "Pixel-ShotGun"), (Play.Get<RawImage>("Ui/Backpacker/Plaids/Plaid1/Image").texture.name, Play.Get<RawImage>("Ui/Backpacker/Plaids/Plaid2/Image").texture.name));
         Assert.True(Play.Get<Animator>("TreasureBox").GetBool("IsOpen"));
+        Play.Run("frames 1");
         Assert.Equal((50, 2, 20), (Play.Player.money, Play.Player.grade, Play.Player.experience));
 
         Play.Run("press Fire1\nframes 1\npress Interaction\nframes 1");
