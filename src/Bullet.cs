@@ -18,11 +18,10 @@ public class Bullet : MonoBehaviour
             var rigidbody = collision.GetComponent<Rigidbody2D>();
             if (rigidbody != null)
             {
-                Vector3 transform = this.transform.right;
-                Vector2 direction = transform.normalized;
+                Vector2 direction = transform.right.normalized;
                 // Knock-back of unit impulse along the bullet's facing direction.
                 rigidbody.AddForce(direction, ForceMode2D.Impulse);
-            };
+            }
             BulletManager.instance.RecycleBullet(gameObject);
         }
     }

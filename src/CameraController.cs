@@ -26,7 +26,6 @@ public class CameraController : MonoBehaviour
     {
         Vector3 destination = target.position + offset;//目标跟随点
         //设置摄像机目前位置与目标跟随点之间的平滑移动，解决抖动问题
-        Vector3 newPos = Vector3.SmoothDamp(transform.position, destination, ref velocity, smoothTime);
-        transform.position = newPos;
+        transform.position = Vector3.SmoothDamp(transform.position, destination, ref velocity, smoothTime);
     }
 }

@@ -16,8 +16,7 @@ public class EnemiesBullet : MonoBehaviour
             PlayerController player = collision.GetComponent<PlayerController>();
             Rigidbody2D rigidbody = collision.GetComponent<Rigidbody2D>();
             player.Hurt(damage);
-            Vector3 transform = this.transform.right;
-            Vector2 direction = transform.normalized;
+            Vector2 direction = transform.right.normalized;
             // Assumes the player has a Rigidbody2D; without one this throws after damage has
             // already been applied.
             rigidbody.AddForce(direction, ForceMode2D.Impulse);

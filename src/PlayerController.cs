@@ -206,7 +206,7 @@ public class PlayerController : MonoBehaviour
         isHurt = true;
         // Knockback pushes opposite to the way the body faces, judged by the sign of its x scale.
         Vector3 forceSource = body.transform.localScale.x > 0 ? Vector3.left : Vector3.right;
-        rb.AddForce((Vector2)(forceSource * 2), ForceMode2D.Impulse);
+        rb.AddForce(forceSource * 2, ForceMode2D.Impulse);
     }
 
     private void Die()
@@ -251,7 +251,7 @@ public class PlayerController : MonoBehaviour
             anim.SetBool("isJump", false);
             isClimb = true;
             isJumping = true;
-            rb.velocity = new Vector2(0, 0);
+            rb.velocity = Vector2.zero;
             // Gravity is turned off on a ladder so that Climb alone moves the player vertically;
             // exiting sets it back to 5.
             rb.gravityScale = 0f;

@@ -180,7 +180,7 @@ public class Rino : Enemie
             direction = new Vector3(-gameObject.transform.localScale.x, 0, 0);
             // Casts 1 unit below the centre, facing the way the sprite faces; hitting layer 7
             // within 3 units ends the sprint as a stun.
-            if (Physics2D.Raycast(transform.position - new Vector3(0, 1, 0), direction, 3f, 128))
+            if (Physics2D.Raycast(transform.position - Vector3.up, direction, 3f, 128))
             {
                 //动画必须关闭 下次动画才是从站立开始
                 animator.SetBool("IsHitWall", true);

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public class TreasureBox : MonoBehaviour
 {
     private bool isOpen=true;//是否打开
-    private Color color=new Color(1,1,1);//颜色
+    private Color color=Color.white;//颜色
     public RawImage[] treasures;//奖励
     public GameObject dialogueHint;//提示物
     public GameObject gather;//收集  
@@ -117,11 +117,11 @@ public class TreasureBox : MonoBehaviour
                 {
                     // The panel shows only the first reward item.
                     gatherRaw.texture=treasures[0].texture;//设置图片
-                    gatherRaw.color=new Color(1,1,1);
+                    gatherRaw.color=Color.white;
                 }
                 else
                 {//不显示物品
-                    Color now=new Color(1,1,1);                
+                    Color now=Color.white;                
                     // Alpha 0 hides the item image when the chest has no reward items.
                     now.a=0;
                     gatherRaw.color=now;                    
