@@ -146,14 +146,14 @@ public class AStar: MonoBehaviour
         List<int> placement = GetGridPlace(currentNode);
         int x = placement[0];
         int y = placement[1];
-        bool _mark1 = false, _mark2 = false, _mark3 = false;
+        bool isOnGround = false, isBlockedAbove = false, hasCeiling = false;
 
-        // _mark1 means there is ground directly below; every move except falling requires it.
+        // isOnGround means there is ground directly below; every move except falling requires it.
         if (y - 1 >=0)
         {
             if (nodes[x, y - 1].isWall)
             {
-                _mark1 = true;
+                isOnGround = true;
             }
             else
             {
@@ -163,23 +163,23 @@ public class AStar: MonoBehaviour
         }
         // Array bounds are length and width inclusive because the grid was allocated as [length +
         // 1, width + 1].
-        if (_mark1 && y + 1 <= width)
+        if (isOnGround && y + 1 <= width)
         {
             if (nodes[x, y + 1].isWall)
             {
-                _mark2 = true;
+                isBlockedAbove = true;
             }
             else
             {
                 neighbirs.Add(nodes[x, y + 1]);
-                // _mark3 marks a ceiling two rows up, which forbids the two-row diagonal hop.
+                // hasCeiling marks a ceiling two rows up, which forbids the two-row diagonal hop.
                 if (y + 2 <= width && nodes[x, y + 2].isWall)
                 {
-                    _mark3 = true;
+                    hasCeiling = true;
                 }
             }
         }
-        if (_mark1 && ! _mark2)
+        if (isOnGround && ! isBlockedAbove)
         {
             if (x - 1 >= 0 && y + 1 <= width)
             {
@@ -189,7 +189,7 @@ public class AStar: MonoBehaviour
                 }
                 else
                 {
-                    if (!_mark3 && y + 2 <= width && !nodes[x - 1, y + 2].isWall)
+                    if (!hasCeiling && y + 2 <= width && !nodes[x - 1, y + 2].isWall)
                     {
                         neighbirs.Add(nodes[x - 1, y + 2]);
                     }
@@ -204,7 +204,7 @@ public class AStar: MonoBehaviour
                 }
                 else
                 {
-                    if (!_mark3 && y + 2 <= width && !nodes[x + 1, y + 2].isWall)
+                    if (!hasCeiling && y + 2 <= width && !nodes[x + 1, y + 2].isWall)
                     {
                         neighbirs.Add(nodes[x + 1, y + 2]);
                     }
@@ -213,7 +213,7 @@ public class AStar: MonoBehaviour
 
         }
 
-        if (_mark1)
+        if (isOnGround)
         {
 
             if (x - 1 >= 0 && !nodes[x - 1, y].isWall)

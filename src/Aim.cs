@@ -209,10 +209,10 @@ public class Aim : MonoBehaviour
     //角色翻转
     private void Towards()
     {
-        float tequan = jian_2.rotation.eulerAngles.z;//取小臂角度
+        float angle = jian_2.rotation.eulerAngles.z;//取小臂角度
         // The forearm's z angle in (0,90) or (270,360) means it points right. Exactly 0, 90 or 270
         // degrees falls to the left-facing branch. Body.Towards uses the same test.
-        if (tequan > 0 && tequan < 90 || tequan > 270 && tequan < 360)
+        if (angle > 0 && angle < 90 || angle > 270 && angle < 360)
         {
             body.localScale = new Vector3(1, 1, 1);// 角色朝向
             // The gun's y scale is flipped rather than its x, so a gun aimed left is not drawn

@@ -173,8 +173,8 @@ public class BeeBoss : Enemie
                             isReentrant = true;
                             // Random.Range with int bounds excludes 5, so reentrantPosition must
                             // hold at least 5 entries.
-                            int length = Random.Range(0, 5);
-                            target = reentrantPosition[length].position;
+                            int index = Random.Range(0, 5);
+                            target = reentrantPosition[index].position;
                         }
                         else if (isReentrant && reentrantTime > 15)
                         {

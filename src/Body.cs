@@ -12,9 +12,9 @@ public class Body : MonoBehaviour
     //身体翻转
     private void Towards()
     {
-        float jian1 = jian.rotation.eulerAngles.z;
+        float angle = jian.rotation.eulerAngles.z;
         // This uses the same facing test as Aim.Towards, so the body and arms turn together.
-        if (jian1 > 0 && jian1 < 90 || jian1 > 270 && jian1 < 360)
+        if (angle > 0 && angle < 90 || angle > 270 && angle < 360)
         {
             transform.localScale = new Vector3(1, 1, 1);
         }

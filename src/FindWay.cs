@@ -49,10 +49,10 @@ public class FindWay : AStar
                 // steps back to the closest one.
                 while (count < paths.Count)
                 {
-                    float dis_to_player = Vector3.Distance(this.transform.position, new Vector3(paths[count].gridX, paths[count].gridY, 0));
+                    float dis_to_node = Vector3.Distance(this.transform.position, new Vector3(paths[count].gridX, paths[count].gridY, 0));
                     // The first iteration cannot reach this branch because dis starts at MaxValue,
                     // so count - 1 is never negative here.
-                    if (dis < dis_to_player)
+                    if (dis < dis_to_node)
                     {
                         target = paths[count - 1];
                         count--;
@@ -60,7 +60,7 @@ public class FindWay : AStar
                     }
                     else
                     {
-                        dis = dis_to_player;
+                        dis = dis_to_node;
                     }
                     count++;
                 }

@@ -23,13 +23,13 @@ public class NpcManege : MonoBehaviour
     }
 
     // 设置npc
-    public void SetNpc(List<int> flags)
+    public void SetNpc(List<int> npcCount)
     {
-        // flags must have at least npcs.Length entries, or the loop throws when it indexes past
+        // npcCount must have at least npcs.Length entries, or the loop throws when it indexes past
         // the end.
         for(int i = 0;i < npcs.Length; i++)
         {
-            npcs[i].SetTextCount(flags[i]);
+            npcs[i].SetTextCount(npcCount[i]);
         }
     }
 }

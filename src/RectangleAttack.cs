@@ -41,20 +41,20 @@ public class RectangleAttack : MonoBehaviour
         {
             foreach (Collider2D enemy in colliders)
             {
-                if (!alreadyEnemys.Contains(enemy.gameObject) && InFanAttack(enemy))
+                if (!alreadyEnemys.Contains(enemy.gameObject) && InRectangleAttack(enemy))
                 {
                     // The target type is chosen by the exact mask value, so a mask with several
                     // layers set hurts nothing.
                     if (layerMask.value == 1 << 9)
                     {
 
-                        var manager = enemy.GetComponent<Enemie>();
+                        var enemie = enemy.GetComponent<Enemie>();
                         // Enemies at exactly zero HP are not counted, but they are still added to
                         // the hit list below.
-                        if (manager.HP != 0)
+                        if (enemie.HP != 0)
                         {
                             count++;
-                            manager.Hurt(damage);
+                            enemie.Hurt(damage);
                         }
                     }
                     else if (layerMask.value == 1 << 6)
@@ -74,7 +74,7 @@ public class RectangleAttack : MonoBehaviour
     /// Inside or on the edge when the point lies between both pairs of opposite edges, judged by
     /// the cross-product signs. Only the target's pivot is tested.
     /// </summary>
-    public bool InFanAttack(Collider2D enemy)
+    public bool InRectangleAttack(Collider2D enemy)
     {
         Vector2 P = new Vector2(enemy.transform.position.x, enemy.transform.position.y);
         if (GetCross(p1, p2, P) * GetCross(p3, p4, P) >= 0 && GetCross(p2, p3, P) * GetCross(p4, p1, P) >= 0)

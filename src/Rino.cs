@@ -343,10 +343,10 @@ public class Rino : Enemie
             // 方向不一致时 切换方向
             if ((nextTarget.x - transform.position.x) * transform.localScale.x < 0)
             {
-                int flag = transform.localScale.x > 0 ? -1 : 1;
+                int direction = transform.localScale.x > 0 ? -1 : 1;
                 // The x speed is four times movePower; otherwise horizontal speed is zeroed, so
                 // the rhino drifts only while facing away.
-                rb.velocity = new Vector2(movePower * 4 * flag, rb.velocity.y);
+                rb.velocity = new Vector2(movePower * 4 * direction, rb.velocity.y);
             }
             else
             {

@@ -273,8 +273,8 @@ public class RockBoss : Enemie
             // otherwise x speed is 0.
             if ((nextTarget.x - transform.position.x) * transform.localScale.x < 0)
             {
-                int flag = transform.localScale.x > 0 ? -1 : 1;
-                rb.velocity = new Vector2(movePower * 4 * flag, rb.velocity.y);
+                int direction = transform.localScale.x > 0 ? -1 : 1;
+                rb.velocity = new Vector2(movePower * 4 * direction, rb.velocity.y);
             }
             else
             {

@@ -79,10 +79,10 @@ public class TreasureBox : MonoBehaviour
                 animator.SetTrigger("IsOpen");//设置动画
 
                 //获取玩家
-                PlayerController obj=player.GetComponent<PlayerController>();
-                obj.money+=money;//金钱增加
+                PlayerController playerController=player.GetComponent<PlayerController>();
+                playerController.money+=money;//金钱增加
                 // Experience gained equals the money amount.
-                obj.experience+=money;//经验增加
+                playerController.experience+=money;//经验增加
 
                 //加载奖励        
                 if(treasures.Length!=0)
