@@ -32,13 +32,14 @@ public class AStar: MonoBehaviour
     private int Roundoff(float f)
     {
         // Rounds half up, negatives too: -1.5 becomes -1 and -1.7 becomes -2.
-        if (f >= (Mathf.FloorToInt(f) + 0.5))
+        int floor = Mathf.FloorToInt(f);
+        if (f >= (floor + 0.5))
         {
-            return Mathf.FloorToInt(f) + 1;
+            return floor + 1;
         }
         else
         {
-            return Mathf.FloorToInt(f);
+            return floor;
         }
     }
 
